@@ -59,7 +59,7 @@ namespace ElmeLia
 
 			objAssemblyName = objThisExe.GetName();
 
-            Version objAppVersion = objAssemblyName.Version;
+            System.Version objAppVersion = objAssemblyName.Version;
 
             // The caller's product name wins. The constructor's empty string falls back to the
             // AssemblyProduct attribute.

@@ -799,7 +799,7 @@ namespace ElmeLia
             _iNumDb = DbList.LoadConfiguration();
             _strPathDbVersions = ConfigurationManager.AppSettings["pathDbVersions"];
 
-            String strVersionConfigFile = _strPathDbVersions + "\\" + "versionConfig.xml";
+            String strVersionConfigFile = Path.Combine(_strPathDbVersions, "versionConfig.xml");
 
             VersionList.Clear();
 

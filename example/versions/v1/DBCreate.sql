@@ -1,0 +1,3 @@
+-- Creates the database on master; skipped when it exists already.
+CREATE DATABASE DBTMP
+GO
