@@ -393,6 +393,10 @@ namespace ElmeLia
                     MessageBox.Show("Connection to DB failed, verify the configuration and try again!", "WARNING", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 }
             }
+            else
+            {
+                MessageBox.Show(strMsg, "WARNING", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            }
         }
 
         /// <summary>

@@ -720,6 +720,10 @@ namespace ElmeLia
 			            DBData oDb = DbList[actionElement.DbIndex];
 
 			            String strDbPath = oDb.Path;
+			            String strDbPathLog = oDb.PathLog;
+			            String strDbPathBkp = oDb.PathBkp;
+                        Boolean bOpRes = actionElement.ExecuteSqlScript(oDb.Db, oDb.Server, oDb.User, oDb.Password, oDb.Collation, actionElement, 
+							ref strDbPath, ref strDbPathLog, ref strDbPathBkp, ref bAbortClicked);
 			            if (strDbPath != oDb.Path)
 			            {
 			                String strWarningMsg = String.Format("#WARNING: DB Path changed from: {0} to: {1}", oDb.Path, strDbPath);
@@ -728,7 +732,6 @@ namespace ElmeLia
 			                _MainForm.UpdateDbPath(strDbPath);
 			            }
 
-			            String strDbPathLog = oDb.PathLog;
 			            if (strDbPathLog != oDb.PathLog)
 			            {
 			                String strWarningMsg = String.Format("#WARNING: DB Transaction log path changed from: {0} to: {1}", oDb.PathLog, strDbPathLog);
@@ -737,7 +740,6 @@ namespace ElmeLia
 			                _MainForm.UpdateDbPathLog(strDbPathLog);
 			            }
 
-			            String strDbPathBkp = oDb.PathBkp;
 			            if (strDbPathBkp != oDb.PathBkp)
 			            {
 			                String strWarningMsg = String.Format("#WARNING: DB Path Backup changed from: {0} to: {1}", oDb.PathBkp, strDbPathBkp);
@@ -746,8 +748,6 @@ namespace ElmeLia
 			                _MainForm.UpdateDbPathBkp(strDbPathBkp);
 			            }
 
-                        Boolean bOpRes = actionElement.ExecuteSqlScript(oDb.Db, oDb.Server, oDb.User, oDb.Password, oDb.Collation, actionElement, 
-							ref strDbPath, ref strDbPathLog, ref strDbPathBkp, ref bAbortClicked);
 			            // An abort is checked before the result so that an aborted script is not
 			            // also counted as an error.
 			            if(bAbortClicked == true)
@@ -783,9 +783,8 @@ namespace ElmeLia
 			    }
 			}
 
-            // Status is set to Completed even after an abort, overwriting Aborted before the form
-            // is told the thread has ended.
-            _CurrentStatus = enumBuildingProcessStatus.Completed;
+            // An aborted run keeps its Aborted status.
+            if (bSuccess) _CurrentStatus = enumBuildingProcessStatus.Completed;
 			_MainForm.ThreadTerminated(bSuccess);
 
 			_MainForm.UpdateTopbar(iErrNumber);
