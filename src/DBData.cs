@@ -123,7 +123,7 @@ namespace ElmeLia
             _strUser = user;
             _strPassword = password;
 
-            _strLocale = collation;
+            _strLocale = locale;
             _strCollation = collation;
             _strPath = path;
             _strPathLog = pathLog;

@@ -153,6 +153,7 @@ namespace ElmeLia
 			// The count has to be captured before parsing, because parsing advances the shared
 			// counter as it adds actions.
 			int iCountActionList = _iCountActionList;
+			_bRootActionList = false;
 			PopulateListFromXml(strSequencePlanFile);
 			// Only the actions appended by this call are retargeted: the loop covers indexes from
 			// the count saved before parsing up to the new count. With 12 actions before and 15
