@@ -902,14 +902,14 @@ namespace ElmeLia
             DirSearch(strDirRootScripts, lstPathFilesFound);
 
             List<String> lstLocalPathFilesFound = new List<String>();
-            String strCompleteLocalPath = strDirRootScripts + "\\";
+            String strCompleteLocalPath = strDirRootScripts + Path.DirectorySeparatorChar;
             foreach (String strPathFileFound in lstPathFilesFound)
             {
                 if (File.Exists(strPathFileFound))
                 {
                     if (Path.GetExtension(strPathFileFound) == ".sql")
                     {
-                        // Paths are made relative to the root by removing the "root\" prefix, so
+                        // Paths are made relative to the root by removing the root and its separator, so
                         // the first path segment is the top-level folder used as the dictionary
                         // key.
                         String strLocalPathFile = strPathFileFound.Replace(strCompleteLocalPath, "");
@@ -934,7 +934,7 @@ namespace ElmeLia
 
                 foreach (String strLocalPathFile in lstLocalPathFilesFound)
                 {
-                    Int32 iSepIndex = strLocalPathFile.IndexOf("\\");
+                    Int32 iSepIndex = strLocalPathFile.IndexOf(Path.DirectorySeparatorChar);
                     // Files lying directly in the root have no separator and are left out;
                     // DirSearch never collects them anyway.
                     if (iSepIndex > 0)

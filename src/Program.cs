@@ -6,8 +6,14 @@ namespace ElmeLia
     static class Program
     {
         [STAThread]
-        static void Main()
+        static void Main(string[] args)
         {
+            // Given a scripts folder and a plan file, writes that plan instead of opening the window.
+            if (args.Length == 2)
+            {
+                new MainTask(null, "gartatro", 0).CreateStoryboardFromDirectory(args[0], args[1]);
+                return;
+            }
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
             Application.Run(new Form_Main());
