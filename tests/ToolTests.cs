@@ -1,0 +1,72 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using Xunit;
+using static ElmeLia.Tests.Support;
+
+namespace ElmeLia.Tests
+{
+    public class ToolTests
+    {
+        [Fact]
+        public void BrowseListsTheServersDatabasesAndTheChoiceGoesToTheConfigFile()
+        {
+            string db = NewDatabase(), other = NewDatabase();
+            string exeConfig = typeof(MainTask).Assembly.Location + ".config";
+            string shipped = File.ReadAllText(exeConfig);
+            Versions(new[] { Plan("v", Action("script", "First", "a.sql")) }, new string[0], "db", db);
+            Ui(() =>
+            {
+                Form_Main form = OpenMain();
+                try
+                {
+                    Click(form, "btnBrowseUndo_Click");
+                    ComboBox names = Get<ComboBox>(form, "cboxDb");
+                    List<string> listed = (List<string>)names.DataSource;
+                    Assert.Contains(db, listed);
+                    Assert.Contains(other, listed);
+                    Assert.DoesNotContain("master", listed);
+
+                    names.SelectedIndex = listed.IndexOf(other);
+                    Assert.Equal(other, Saved(exeConfig, "db"));
+                    Assert.Equal(Shipped("server"), Saved(exeConfig, "server"));
+
+                    Click(form, "btnBrowseUndo_Click");
+                    form.tbDBPwd.Text = "wrong";
+                    var texts = AnswerMessageBoxes(DialogResult.OK, () => Click(form, "btnBrowseUndo_Click"));
+                    Assert.StartsWith("Error populating database list!", Assert.Single(texts));
+                }
+                finally
+                {
+                    form.Dispose();
+                    File.WriteAllText(exeConfig, shipped);
+                }
+            });
+        }
+
+        [Fact]
+        public void StartedWithAScriptsFolderAndAPlanFileItWritesThePlan()
+        {
+            string scripts = NewFolder(), plan = Path.Combine(NewFolder(), "plan.xml");
+            Write(scripts, "first/a.sql", "SELECT 1");
+            Write(scripts, "first/notes.txt", "not a script");
+            Write(scripts, "first/deeper/c.sql", "SELECT 3");
+            Write(scripts, "second/b.sql", "SELECT 2");
+            List<string> folders = Directory.GetDirectories(scripts).Select(Path.GetFileName).ToList();
+
+            typeof(MainTask).Assembly.EntryPoint.Invoke(null, new object[] { new[] { scripts, plan } });
+
+            var actions = XDocument.Load(plan).Root.Elements("action")
+                .Select(a => a.Element("scriptName").Value + "=" + a.Element("actionDBIndex").Value).OrderBy(a => a);
+            Assert.Equal(new[]
+            {
+                "first/a.sql=" + folders.IndexOf("first"),
+                "first/deeper/c.sql=" + folders.IndexOf("first"),
+                "second/b.sql=" + folders.IndexOf("second"),
+            }, actions);
+        }
+    }
+}
