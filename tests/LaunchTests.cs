@@ -20,23 +20,20 @@ namespace ElmeLia.Tests
                 "v1/DBCreate.sql", "CREATE DATABASE DBTMP\nGO\n",
                 "v1/Tables.sql", "CREATE TABLE customer (id int PRIMARY KEY)\nGO\nCREATE TABLE orders (id int REFERENCES customer(id))\nGO\n",
             }, "db", db);
-            Ui(() =>
+            Form_Main form = OpenMain();
+            try
             {
-                Form_Main form = OpenMain();
-                try
-                {
-                    Launch(form);
-                    Assert.Equal(new[] { "Success", "Success" }, Rows(form, 2));
-                    Assert.Equal("Completed", Header(form));
-                    Assert.Equal(new[] { "customer", "orders" }, Query(db, "SELECT table_name::text FROM information_schema.tables WHERE table_schema = 'public' ORDER BY 1"));
+                Launch(form);
+                Assert.Equal(new[] { "Success", "Success" }, Rows(form, 2));
+                Assert.Equal("Completed", Header(form));
+                Assert.Equal(new[] { "customer", "orders" }, Query(db, "SELECT table_name::text FROM information_schema.tables WHERE table_schema = 'public' ORDER BY 1"));
 
-                    // The database exists now: DBCreate.sql is not run again (it would fail).
-                    Task(form).ActionList.RemoveAt(1);
-                    Launch(form);
-                    Assert.Equal(ScriptElement.enumScriptElementStatus.Success, Task(form).ActionList[0].enStatus);
-                }
-                finally { form.Dispose(); }
-            });
+                // The database exists now: DBCreate.sql is not run again (it would fail).
+                Task(form).ActionList.RemoveAt(1);
+                Launch(form);
+                Assert.Equal(ScriptElement.enumScriptElementStatus.Success, Task(form).ActionList[0].enStatus);
+            }
+            finally { form.Dispose(); }
         }
 
         [Fact]
@@ -49,22 +46,19 @@ namespace ElmeLia.Tests
                 "v1/done.sql", "DO $x$ BEGIN RAISE EXCEPTION 'already there' USING ERRCODE = '50001'; END $x$\nGO\nCREATE TABLE not_reached (id int)\nGO\n",
                 "v1/last.sql", "CREATE TABLE reached (id int)\nGO\n",
             }, "db", db);
-            Ui(() =>
+            Form_Main form = OpenMain();
+            try
             {
-                Form_Main form = OpenMain();
-                try
-                {
-                    Launch(form);
-                    Assert.Equal(ScriptElement.enumScriptElementStatus.Failed, Task(form).ActionList[0].enStatus);
-                    Assert.Contains("no_such_table", Status(form, 0));
-                    Assert.Equal("Skipped", Status(form, 1));
-                    Assert.Equal("Success", Status(form, 2));
-                    Assert.Equal("Completed", Header(form));
-                    Assert.Equal("1 errors occurred, please find a solution and try again", Get<Label>(form, "labHeaderSmall").Text);
-                    Assert.Equal(new[] { "reached" }, Query(db, "SELECT table_name::text FROM information_schema.tables WHERE table_schema = 'public'"));
-                }
-                finally { form.Dispose(); }
-            });
+                Launch(form);
+                Assert.Equal(ScriptElement.enumScriptElementStatus.Failed, Task(form).ActionList[0].enStatus);
+                Assert.Contains("no_such_table", Status(form, 0));
+                Assert.Equal("Skipped", Status(form, 1));
+                Assert.Equal("Success", Status(form, 2));
+                Assert.Equal("Completed", Header(form));
+                Assert.Equal("1 errors occurred, please find a solution and try again", Get<Label>(form, "labHeaderSmall").Text);
+                Assert.Equal(new[] { "reached" }, Query(db, "SELECT table_name::text FROM information_schema.tables WHERE table_schema = 'public'"));
+            }
+            finally { form.Dispose(); }
         }
 
         [Fact]
@@ -76,19 +70,16 @@ namespace ElmeLia.Tests
                 "v1/broken.sql", "SELECT * FROM no_such_table\nGO\n",
                 "v1/next.sql", "CREATE TABLE next_one (id int)\nGO\n",
             }, "db", db, "product", "flash");
-            Ui(() =>
+            Form_Main form = OpenMain();
+            try
             {
-                Form_Main form = OpenMain();
-                try
-                {
-                    var texts = AnswerMessageBoxes(DialogResult.No, () => Launch(form));
-                    Assert.StartsWith("Action 'Broken (" + db + ")' FAILED", Assert.Single(texts));
-                    Assert.Equal("Aborted", Header(form));
-                    Assert.Equal(enumBuildingProcessStatus.Aborted, Task(form).CurrentStatus);
-                    Assert.Equal(ScriptElement.enumScriptElementStatus.ToExec, Task(form).ActionList[1].enStatus);
-                }
-                finally { form.Dispose(); }
-            });
+                var texts = AnswerMessageBoxes(DialogResult.No, () => Launch(form));
+                Assert.StartsWith("Action 'Broken (" + db + ")' FAILED", Assert.Single(texts));
+                Assert.Equal("Aborted", Header(form));
+                Assert.Equal(enumBuildingProcessStatus.Aborted, Task(form).CurrentStatus);
+                Assert.Equal(ScriptElement.enumScriptElementStatus.ToExec, Task(form).ActionList[1].enStatus);
+            }
+            finally { form.Dispose(); }
         }
 
         [Fact]
@@ -101,36 +92,30 @@ namespace ElmeLia.Tests
                 "v1/JOB_Path.sql", "CREATE TABLE folder AS SELECT '$PATHDB$'::text AS p\nGO\n",
             }, "db", db, "path", "/nowhere");
             string dataFolder = Path.GetDirectoryName(Query("master", "SELECT physical_name FROM sys.master_files where name = 'master'").Single());
-            Ui(() =>
+            Form_Main form = OpenMain();
+            try
             {
-                Form_Main form = OpenMain();
-                try
-                {
-                    Launch(form);
-                    Assert.Equal(ScriptElement.enumScriptElementStatus.Failed, Task(form).ActionList[0].enStatus);
-                    Assert.Equal("Success", Status(form, 1));
-                    Assert.Equal(new[] { dataFolder }, Query(db, "SELECT p FROM folder"));
-                    Assert.Equal(dataFolder, Get<TextBox>(form, "tbPath").Text);
-                }
-                finally { form.Dispose(); }
-            });
+                Launch(form);
+                Assert.Equal(ScriptElement.enumScriptElementStatus.Failed, Task(form).ActionList[0].enStatus);
+                Assert.Equal("Success", Status(form, 1));
+                Assert.Equal(new[] { dataFolder }, Query(db, "SELECT p FROM folder"));
+                Assert.Equal(dataFolder, Get<TextBox>(form, "tbPath").Text);
+            }
+            finally { form.Dispose(); }
         }
 
         [Fact]
         public void LaunchWithAnEmptyFieldNamesIt()
         {
             Versions(new[] { Plan("v1", Action("script", "First", "a.sql")) }, new string[0], "user", "");
-            Ui(() =>
+            Form_Main form = OpenMain();
+            try
             {
-                Form_Main form = OpenMain();
-                try
-                {
-                    var texts = AnswerMessageBoxes(DialogResult.OK, () => Click(form, "buttonLaunch_Click"));
-                    Assert.Equal("Specify the Username", Assert.Single(texts).Trim());
-                    Assert.False(Task(form).ThreadActionListExecution.IsAlive);
-                }
-                finally { form.Dispose(); }
-            });
+                var texts = AnswerMessageBoxes(DialogResult.OK, () => Click(form, "buttonLaunch_Click"));
+                Assert.Equal("Specify the Username", Assert.Single(texts).Trim());
+                Assert.False(Task(form).ThreadActionListExecution.IsAlive);
+            }
+            finally { form.Dispose(); }
         }
     }
 }

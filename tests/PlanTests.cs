@@ -26,21 +26,18 @@ namespace ElmeLia.Tests
                 "p/repeat.xml", Plan("p", Action("script", "Upgrade", "upgrade.sql")),
                 "p/nested.xml", Plan("p", Action("script", "Nested", "b.sql")),
             }, "db", "master");
-            Ui(() =>
+            Form_Main form = OpenMain();
+            try
             {
-                Form_Main form = OpenMain();
-                try
-                {
-                    Assert.Equal(new[] { "Install", "Upgrade (alpha)", "Upgrade (beta)", "Nested", "Fix alpha", "Fix beta" }, Rows(form, 1));
-                    var actions = Task(form).ActionList;
-                    Assert.Equal(new[] { true, false, false, false, false, false }, actions.Select(a => a.QuestionIfFail));
-                    Assert.Equal(new[] { false, true, true, false, true, true }, actions.Select(a => a.IsRepeatAction));
-                    Assert.Equal(new[] { "alpha", "beta" }, new[] { actions[1].DbName, actions[2].DbName });
-                    Assert.Equal(new[] { "alpha", "beta" }, new[] { actions[4].DbName, actions[5].DbName });
-                    Assert.EndsWith("fix.sql", actions[4].ScriptName);
-                }
-                finally { form.Dispose(); }
-            });
+                Assert.Equal(new[] { "Install", "Upgrade (alpha)", "Upgrade (beta)", "Nested", "Fix alpha", "Fix beta" }, Rows(form, 1));
+                var actions = Task(form).ActionList;
+                Assert.Equal(new[] { true, false, false, false, false, false }, actions.Select(a => a.QuestionIfFail));
+                Assert.Equal(new[] { false, true, true, false, true, true }, actions.Select(a => a.IsRepeatAction));
+                Assert.Equal(new[] { "alpha", "beta" }, new[] { actions[1].DbName, actions[2].DbName });
+                Assert.Equal(new[] { "alpha", "beta" }, new[] { actions[4].DbName, actions[5].DbName });
+                Assert.EndsWith("fix.sql", actions[4].ScriptName);
+            }
+            finally { form.Dispose(); }
         }
 
         static MainTask Parse(string folder, string plan, string product = "gartatro")
@@ -79,23 +76,20 @@ namespace ElmeLia.Tests
             Versions(new[] { Plan("p", Action("script", "First", "a.sql"), Action("script", "Second", "b.sql", 1)) }, new string[0],
                 "numdb", "2", "db", "first", "server1", "host2,1433", "db1", "second", "user1", "builder2", "password1", "secret2",
                 "enableCollation1", "true", "collation1", "Greek_CI_AS", "locale1", "Greek (Greece)");
-            Ui(() =>
+            Form_Main form = OpenMain();
+            try
             {
-                Form_Main form = OpenMain();
-                try
-                {
-                    DBDataList dbs = Task(form).DbList;
-                    Assert.Equal(2, dbs.Count);
-                    Assert.Equal("first", dbs[0].Db);
-                    Assert.Equal(new[] { "host2,1433", "second", "builder2", "secret2", "Greek_CI_AS", "Greek (Greece)" },
-                        new[] { dbs[1].Server, dbs[1].Db, dbs[1].User, dbs[1].Password, dbs[1].Collation, dbs[1].Locale });
-                    Assert.True(dbs[1].EnableCollation);
-                    Assert.Equal(new[] { "First", "Second" }, Rows(form, 1));
-                    Assert.False(form.tbDBName.Visible);
-                    Assert.False(Get<Button>(form, "btnBrowseUndo").Visible);
-                }
-                finally { form.Dispose(); }
-            });
+                DBDataList dbs = Task(form).DbList;
+                Assert.Equal(2, dbs.Count);
+                Assert.Equal("first", dbs[0].Db);
+                Assert.Equal(new[] { "host2,1433", "second", "builder2", "secret2", "Greek_CI_AS", "Greek (Greece)" },
+                    new[] { dbs[1].Server, dbs[1].Db, dbs[1].User, dbs[1].Password, dbs[1].Collation, dbs[1].Locale });
+                Assert.True(dbs[1].EnableCollation);
+                Assert.Equal(new[] { "First", "Second" }, Rows(form, 1));
+                Assert.False(form.tbDBName.Visible);
+                Assert.False(Get<Button>(form, "btnBrowseUndo").Visible);
+            }
+            finally { form.Dispose(); }
         }
     }
 }

@@ -10,7 +10,7 @@ namespace ElmeLia.Tests
     public class StartTests
     {
         [Fact]
-        public void StartFillsSettingsVersionsAndTheLastVersionsActions() { Ui(() =>
+        public void StartFillsSettingsVersionsAndTheLastVersionsActions()
         {
             Versions(new[]
             {
@@ -32,10 +32,10 @@ namespace ElmeLia.Tests
                 Assert.True(Get<Button>(form, "btnLaunch").Visible);
             }
             finally { form.Dispose(); }
-        }); }
+        }
 
         [Fact]
-        public void AMissingPlanFileWarnsAndKeepsTheGrid() { Ui(() =>
+        public void AMissingPlanFileWarnsAndKeepsTheGrid()
         {
             string folder = Versions(new[] { Plan("v1", Action("script", "First", "a.sql")), Plan("v1", Action("script", "Second", "a.sql")) }, new string[0]);
             System.IO.File.Delete(System.IO.Path.Combine(folder, "plan0.xml"));
@@ -48,10 +48,10 @@ namespace ElmeLia.Tests
                 Assert.Equal(new[] { "Second" }, Rows(form, 1));
             }
             finally { form.Dispose(); }
-        }); }
+        }
 
         [Fact]
-        public void WithSaveConfigurationTickedTheSettingsGoToTheConfigFile() { Ui(() =>
+        public void WithSaveConfigurationTickedTheSettingsGoToTheConfigFile()
         {
             Versions(new[] { Plan("v1", Action("script", "First", "a.sql")) }, new string[0]);
             Form_Main form = OpenMain();
@@ -69,10 +69,10 @@ namespace ElmeLia.Tests
                 Assert.Equal("/data/sql", Saved(HostConfigFile, "path"));
             }
             finally { form.Dispose(); }
-        }); }
+        }
 
         [Fact]
-        public void DoubleClickOnTheLogoOpensTheAboutBox() { Ui(() =>
+        public void DoubleClickOnTheLogoOpensTheAboutBox()
         {
             Versions(new[] { Plan("v1", Action("script", "First", "a.sql")) }, new string[0], "product", "Flash");
             Form_Main form = OpenMain();
@@ -87,6 +87,6 @@ namespace ElmeLia.Tests
                 about.Close();
             }
             finally { form.Dispose(); }
-        }); }
+        }
     }
 }

@@ -23,7 +23,7 @@ namespace ElmeLia.Tests
 
         public static string Shipped(string key)
         {
-            return XDocument.Load(ShippedConfig).Descendants("add").First(a => (string)a.Attribute("key") == key).Attribute("value").Value;
+            return Saved(ShippedConfig, key);
         }
 
         /// <summary>Gives this host the shipped settings with the given keys and values changed.</summary>
@@ -61,12 +61,11 @@ namespace ElmeLia.Tests
             return folder;
         }
 
-        public static string Write(string folder, string relativePath, string text)
+        public static void Write(string folder, string relativePath, string text)
         {
             string file = Path.Combine(folder, relativePath);
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             File.WriteAllText(file, text);
-            return file;
         }
 
         public static string Plan(string rootPath, params string[] actions)
@@ -97,34 +96,6 @@ namespace ElmeLia.Tests
             for (int i = 0; i < files.Length; i += 2) Write(folder, files[i], files[i + 1]);
             Configure(new[] { "pathDbVersions", folder }.Concat(settings).ToArray());
             return folder;
-        }
-
-        static readonly System.Collections.Concurrent.BlockingCollection<Action> UiWork = new System.Collections.Concurrent.BlockingCollection<Action>();
-        static Thread uiThread;
-
-        /// <summary>
-        /// Runs a test's body on the one thread that owns every window of the run, as a program's
-        /// main thread does; windows made on a later thread get no Load and no modal loop here.
-        /// </summary>
-        public static void Ui(Action body)
-        {
-            lock (UiWork)
-            {
-                if (uiThread == null)
-                {
-                    uiThread = new Thread(() => { foreach (Action work in UiWork.GetConsumingEnumerable()) work(); });
-                    uiThread.IsBackground = true;
-                    uiThread.SetApartmentState(ApartmentState.STA);
-                    uiThread.Start();
-                }
-            }
-            Exception failure = null;
-            using (ManualResetEventSlim done = new ManualResetEventSlim())
-            {
-                UiWork.Add(() => { try { body(); } catch (Exception e) { failure = e; } finally { done.Set(); } });
-                done.Wait();
-            }
-            if (failure != null) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
         }
 
         public static Form_Main OpenMain()
@@ -204,15 +175,11 @@ namespace ElmeLia.Tests
 
         // The SQL Server stand-in, through this host's SqlClient.
 
-        public static string Connection(string db, string password = null)
-        {
-            return string.Format("Data Source = {0}; Initial Catalog = {1}; User Id = {2}; Password = {3}", Shipped("server"), db, Shipped("user"), password ?? Shipped("password"));
-        }
-
         public static List<string> Query(string db, string sql)
         {
             List<string> values = new List<string>();
-            using (SqlConnection cnn = new SqlConnection(Connection(db)))
+            using (SqlConnection cnn = new SqlConnection(string.Format("Data Source = {0}; Initial Catalog = {1}; User Id = {2}; Password = {3}",
+                Shipped("server"), db, Shipped("user"), Shipped("password"))))
             {
                 cnn.Open();
                 using (SqlDataReader reader = new SqlCommand(sql, cnn).ExecuteReader())

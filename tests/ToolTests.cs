@@ -18,33 +18,30 @@ namespace ElmeLia.Tests
             string exeConfig = typeof(MainTask).Assembly.Location + ".config";
             string shipped = File.ReadAllText(exeConfig);
             Versions(new[] { Plan("v", Action("script", "First", "a.sql")) }, new string[0], "db", db);
-            Ui(() =>
+            Form_Main form = OpenMain();
+            try
             {
-                Form_Main form = OpenMain();
-                try
-                {
-                    Click(form, "btnBrowseUndo_Click");
-                    ComboBox names = Get<ComboBox>(form, "cboxDb");
-                    List<string> listed = (List<string>)names.DataSource;
-                    Assert.Contains(db, listed);
-                    Assert.Contains(other, listed);
-                    Assert.DoesNotContain("master", listed);
+                Click(form, "btnBrowseUndo_Click");
+                ComboBox names = Get<ComboBox>(form, "cboxDb");
+                List<string> listed = (List<string>)names.DataSource;
+                Assert.Contains(db, listed);
+                Assert.Contains(other, listed);
+                Assert.DoesNotContain("master", listed);
 
-                    names.SelectedIndex = listed.IndexOf(other);
-                    Assert.Equal(other, Saved(exeConfig, "db"));
-                    Assert.Equal(Shipped("server"), Saved(exeConfig, "server"));
+                names.SelectedIndex = listed.IndexOf(other);
+                Assert.Equal(other, Saved(exeConfig, "db"));
+                Assert.Equal(Shipped("server"), Saved(exeConfig, "server"));
 
-                    Click(form, "btnBrowseUndo_Click");
-                    form.tbDBPwd.Text = "wrong";
-                    var texts = AnswerMessageBoxes(DialogResult.OK, () => Click(form, "btnBrowseUndo_Click"));
-                    Assert.StartsWith("Error populating database list!", Assert.Single(texts));
-                }
-                finally
-                {
-                    form.Dispose();
-                    File.WriteAllText(exeConfig, shipped);
-                }
-            });
+                Click(form, "btnBrowseUndo_Click");
+                form.tbDBPwd.Text = "wrong";
+                var texts = AnswerMessageBoxes(DialogResult.OK, () => Click(form, "btnBrowseUndo_Click"));
+                Assert.StartsWith("Error populating database list!", Assert.Single(texts));
+            }
+            finally
+            {
+                form.Dispose();
+                File.WriteAllText(exeConfig, shipped);
+            }
         }
 
         [Fact]
