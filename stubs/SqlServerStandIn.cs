@@ -256,28 +256,16 @@ static class SqlServerStandIn
 
         public Session(Stream net) { this.net = net; }
 
-        bool ReadExactly(byte[] buffer, int count)
-        {
-            int done = 0;
-            while (done < count)
-            {
-                int n = net.Read(buffer, done, count - done);
-                if (n == 0) return false;
-                done += n;
-            }
-            return true;
-        }
-
         public (byte, byte[]) ReadMessage()
         {
             var data = new List<byte>();
             byte[] header = new byte[8];
             while (true)
             {
-                if (!ReadExactly(header, 8)) return (0, null);
+                if (net.ReadAtLeast(header, 8, false) < 8) return (0, null);
                 int length = (header[2] << 8) | header[3];
                 byte[] body = new byte[length - 8];
-                if (!ReadExactly(body, body.Length)) return (0, null);
+                if (net.ReadAtLeast(body, body.Length, false) < body.Length) return (0, null);
                 data.AddRange(body);
                 if ((header[1] & 0x01) != 0) return (header[0], data.ToArray());
             }

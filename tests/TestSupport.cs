@@ -18,7 +18,7 @@ namespace ElmeLia.Tests
     /// </summary>
     static class Support
     {
-        static readonly string ShippedConfig = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DbBuilder.exe.config");
+        public static readonly string ShippedConfig = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DbBuilder.exe.config");
         static readonly string HostConfig = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
 
         public static string Shipped(string key)
@@ -135,7 +135,7 @@ namespace ElmeLia.Tests
                 Application.DoEvents();
                 Thread.Sleep(20);
             }
-            Assert(!worker.IsAlive, "the build did not end");
+            Xunit.Assert.False(worker.IsAlive, "the build did not end");
             for (int i = 0; i < 10; i++) { Application.DoEvents(); Thread.Sleep(20); }
         }
 
@@ -166,11 +166,6 @@ namespace ElmeLia.Tests
             try { act(); }
             finally { done = true; watcher.Join(); }
             return texts;
-        }
-
-        static void Assert(bool condition, string message)
-        {
-            if (!condition) throw new Exception(message);
         }
 
         // The SQL Server stand-in, through this host's SqlClient.

@@ -15,8 +15,7 @@ namespace ElmeLia.Tests
         public void BrowseListsTheServersDatabasesAndTheChoiceGoesToTheConfigFile()
         {
             string db = NewDatabase(), other = NewDatabase();
-            string exeConfig = typeof(MainTask).Assembly.Location + ".config";
-            string shipped = File.ReadAllText(exeConfig);
+            string shipped = File.ReadAllText(ShippedConfig);
             Versions(new[] { Plan("v", Action("script", "First", "a.sql")) }, new string[0], "db", db);
             Form_Main form = OpenMain();
             try
@@ -29,8 +28,8 @@ namespace ElmeLia.Tests
                 Assert.DoesNotContain("master", listed);
 
                 names.SelectedIndex = listed.IndexOf(other);
-                Assert.Equal(other, Saved(exeConfig, "db"));
-                Assert.Equal(Shipped("server"), Saved(exeConfig, "server"));
+                Assert.Equal(other, Saved(ShippedConfig, "db"));
+                Assert.Equal(Shipped("server"), Saved(ShippedConfig, "server"));
 
                 Click(form, "btnBrowseUndo_Click");
                 form.tbDBPwd.Text = "wrong";
@@ -40,7 +39,7 @@ namespace ElmeLia.Tests
             finally
             {
                 form.Dispose();
-                File.WriteAllText(exeConfig, shipped);
+                File.WriteAllText(ShippedConfig, shipped);
             }
         }
 
