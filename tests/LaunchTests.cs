@@ -105,6 +105,36 @@ namespace ElmeLia.Tests
         }
 
         [Fact]
+        public void CloseDuringARunStopsItSavesTheTickedSettingsAndClosesTheWindow()
+        {
+            string db = NewDatabase();
+            // The boxes edit the first database, which the plan does not use: editing it does not
+            // change the run.
+            Versions(new[] { Plan("v1", Action("script", "Slow", "slow.sql", 1), Action("script", "Second", "second.sql", 1)) }, new[]
+            {
+                "v1/slow.sql", "SELECT pg_sleep(2)::text\nGO\n",
+                "v1/second.sql", "CREATE TABLE after_close (id int)\nGO\n",
+            }, "db", db, "numdb", "2", "server1", Shipped("server"), "db1", db, "user1", Shipped("user"), "password1", Shipped("password"));
+            Form_Main form = OpenMain();
+            try
+            {
+                Get<CheckBox>(form, "cbSaveConfiguration").Checked = true;
+                Click(form, "buttonLaunch_Click");
+                for (int i = 0; i < 500 && Status(form, 0) != "Work in progress..."; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(10); }
+                form.tbDBServer.Text = "otherhost,1433";
+                Click(form, "btnClose_Click");
+
+                Assert.True(form.IsDisposed);
+                Assert.Equal("otherhost,1433", Saved(HostConfigFile, "server"));
+                // The abort lands when the running batch returns: the action never ends.
+                Assert.True(Task(form).ThreadActionListExecution.Join(10000));
+                Assert.Equal(ScriptElement.enumScriptElementStatus.Running, Task(form).ActionList[0].enStatus);
+                Assert.Empty(Query(db, "SELECT table_name::text FROM information_schema.tables WHERE table_schema = 'public'"));
+            }
+            finally { form.Dispose(); }
+        }
+
+        [Fact]
         public void LaunchWithAnEmptyFieldNamesIt()
         {
             Versions(new[] { Plan("v1", Action("script", "First", "a.sql")) }, new string[0], "user", "");

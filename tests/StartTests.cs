@@ -72,6 +72,31 @@ namespace ElmeLia.Tests
         }
 
         [Fact]
+        public void TheFolderPickersFillTheirBoxAndEveryDatabaseAndSaveWhileCancelKeepsThem()
+        {
+            Versions(new[] { Plan("v1", Action("script", "First", "a.sql")) }, new string[0],
+                "numdb", "2", "path", "/old", "path1", "/old", "pathLog1", "", "pathBkp1", "");
+            string[] handlers = { "browserButt_Click", "btnBrowseDbLog_Click", "btnBrowseBkp_Click" };
+            string[] boxes = { "tbPath", "tbPathLog", "tbPathBkp" };
+            string[] keys = { "path", "pathLog", "pathBkp", "path1", "pathLog1", "pathBkp1" };
+            string picked = NewFolder();
+            Form_Main form = OpenMain();
+            try
+            {
+                Get<CheckBox>(form, "cbSaveConfiguration").Checked = true;
+                AnswerFolderDialogs(null, () => { foreach (string handler in handlers) Click(form, handler); });
+                Assert.Equal(new[] { "/old", "", "" }, boxes.Select(box => Get<TextBox>(form, box).Text));
+                Assert.Equal("/old", Saved(HostConfigFile, "path"));
+
+                AnswerFolderDialogs(picked, () => { foreach (string handler in handlers) Click(form, handler); });
+                Assert.All(boxes, box => Assert.Equal(picked, Get<TextBox>(form, box).Text));
+                Assert.All(Task(form).DbList.Cast<DBData>(), db => Assert.Equal(new[] { picked, picked, picked }, new[] { db.Path, db.PathLog, db.PathBkp }));
+                Assert.All(keys, key => Assert.Equal(picked, Saved(HostConfigFile, key)));
+            }
+            finally { form.Dispose(); }
+        }
+
+        [Fact]
         public void DoubleClickOnTheLogoOpensTheAboutBox()
         {
             Versions(new[] { Plan("v1", Action("script", "First", "a.sql")) }, new string[0], "product", "Flash");

@@ -146,17 +146,41 @@ namespace ElmeLia.Tests
         public static List<string> AnswerMessageBoxes(DialogResult answer, Action act)
         {
             List<string> texts = new List<string>();
+            Answer("MessageBoxForm", box =>
+            {
+                lock (texts) texts.Add(Get<string>(box, "msgbox_text"));
+                box.DialogResult = answer;
+                box.Close();
+            }, act);
+            return texts;
+        }
+
+        /// <summary>
+        /// Runs act and answers each folder dialog that opens meanwhile: chooses folder and presses
+        /// OK, or presses Cancel when folder is null.
+        /// </summary>
+        public static void AnswerFolderDialogs(string folder, Action act)
+        {
+            Answer("DialogForm", form =>
+            {
+                FolderBrowserDialog dialog = (FolderBrowserDialog)Get<CommonDialog>(form, "owner");
+                if (folder != null) dialog.SelectedPath = folder;
+                Get<Button>(dialog, folder == null ? "cancelButton" : "okButton").PerformClick();
+            }, act);
+        }
+
+        /// <summary>Runs act and, on each window of the named type that opens meanwhile, runs answer on its thread.</summary>
+        static void Answer(string formType, Action<Form> answer, Action act)
+        {
+            HashSet<Form> answered = new HashSet<Form>();
             bool done = false;
             Thread watcher = new Thread(() =>
             {
                 while (!done)
                 {
-                    foreach (Form box in Application.OpenForms.Cast<Form>().ToArray().Where(f => f.GetType().Name == "MessageBoxForm" && f.Visible))
+                    foreach (Form form in Application.OpenForms.Cast<Form>().ToArray().Where(f => f.GetType().Name == formType && f.Visible))
                     {
-                        string text = Get<string>(box, "msgbox_text");
-                        if (texts.Contains(text)) continue;
-                        lock (texts) texts.Add(text);
-                        box.BeginInvoke(new Action(() => { box.DialogResult = answer; box.Close(); }));
+                        if (answered.Add(form)) form.BeginInvoke(new Action(() => answer(form)));
                     }
                     Thread.Sleep(50);
                 }
@@ -165,7 +189,6 @@ namespace ElmeLia.Tests
             watcher.Start();
             try { act(); }
             finally { done = true; watcher.Join(); }
-            return texts;
         }
 
         // The SQL Server stand-in, through this host's SqlClient.
