@@ -120,7 +120,7 @@ namespace ElmeLia.Tests
             {
                 Get<CheckBox>(form, "cbSaveConfiguration").Checked = true;
                 Click(form, "buttonLaunch_Click");
-                for (int i = 0; i < 500 && Status(form, 0) != "Work in progress..."; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(10); }
+                PumpUntil(() => Status(form, 0) == "Work in progress...", System.TimeSpan.FromSeconds(5));
                 form.tbDBServer.Text = "otherhost,1433";
                 Click(form, "btnClose_Click");
 

@@ -81,14 +81,15 @@ namespace ElmeLia.Tests
             string[] keys = { "path", "pathLog", "pathBkp", "path1", "pathLog1", "pathBkp1" };
             string picked = NewFolder();
             Form_Main form = OpenMain();
+            System.Action browseAll = () => { foreach (string handler in handlers) Click(form, handler); };
             try
             {
                 Get<CheckBox>(form, "cbSaveConfiguration").Checked = true;
-                AnswerFolderDialogs(null, () => { foreach (string handler in handlers) Click(form, handler); });
+                AnswerFolderDialogs(null, browseAll);
                 Assert.Equal(new[] { "/old", "", "" }, boxes.Select(box => Get<TextBox>(form, box).Text));
                 Assert.Equal("/old", Saved(HostConfigFile, "path"));
 
-                AnswerFolderDialogs(picked, () => { foreach (string handler in handlers) Click(form, handler); });
+                AnswerFolderDialogs(picked, browseAll);
                 Assert.All(boxes, box => Assert.Equal(picked, Get<TextBox>(form, box).Text));
                 Assert.All(Task(form).DbList.Cast<DBData>(), db => Assert.Equal(new[] { picked, picked, picked }, new[] { db.Path, db.PathLog, db.PathBkp }));
                 Assert.All(keys, key => Assert.Equal(picked, Saved(HostConfigFile, key)));

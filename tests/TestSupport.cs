@@ -129,14 +129,20 @@ namespace ElmeLia.Tests
         {
             Click(form, "buttonLaunch_Click");
             Thread worker = Task(form).ThreadActionListExecution;
-            DateTime end = DateTime.Now.AddMinutes(3);
-            while ((worker.IsAlive || Get<Label>(form, "labHeader").Text.StartsWith("Running")) && DateTime.Now < end)
+            PumpUntil(() => !worker.IsAlive && !Get<Label>(form, "labHeader").Text.StartsWith("Running"), TimeSpan.FromMinutes(3));
+            Xunit.Assert.False(worker.IsAlive, "the build did not end");
+            for (int i = 0; i < 10; i++) { Application.DoEvents(); Thread.Sleep(20); }
+        }
+
+        /// <summary>Pumps the window's messages until done answers true or the time is up.</summary>
+        public static void PumpUntil(Func<bool> done, TimeSpan time)
+        {
+            DateTime end = DateTime.Now + time;
+            while (!done() && DateTime.Now < end)
             {
                 Application.DoEvents();
                 Thread.Sleep(20);
             }
-            Xunit.Assert.False(worker.IsAlive, "the build did not end");
-            for (int i = 0; i < 10; i++) { Application.DoEvents(); Thread.Sleep(20); }
         }
 
         /// <summary>
