@@ -313,22 +313,22 @@ namespace ElmeLia
             bool bRet = true;
 
             strError = string.Empty;
-            if (Server == string.Empty)
+            if (string.IsNullOrEmpty(Server))
             {
                 strError += "Specify the Server Name" + Environment.NewLine;
                 bRet = false;
             }
-            if (Db == string.Empty)
+            if (string.IsNullOrEmpty(Db))
             {
                 strError += "Specify the DataBase Name" + Environment.NewLine;
                 bRet = false;
             }
-            if (User == string.Empty)
+            if (string.IsNullOrEmpty(User))
             {
                 strError += "Specify the Username" + Environment.NewLine;
                 bRet = false;
             }
-            if (Password == string.Empty)
+            if (string.IsNullOrEmpty(Password))
             {
                 strError += "Specify the Password" + Environment.NewLine;
                 bRet = false;

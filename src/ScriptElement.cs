@@ -395,16 +395,22 @@ namespace ElmeLia
                                     }
                                     #endregion
                                     FileInfo file = new FileInfo(ScriptName);
-                                    string strScript = file.OpenText().ReadToEnd();
+                                    string strScript;
+                                    using (StreamReader reader = file.OpenText())
+                                    {
+                                        strScript = reader.ReadToEnd();
+                                    }
 
                                     // Matches comments and string literals in a single pass, so
                                     // comment markers inside strings are kept. Matched block
-                                    // comments are removed; all other matches are returned
-                                    // unchanged.
+                                    // and line comments are removed; all other matches are
+                                    // returned unchanged.
                                     string strDontPatt
                                             = "/\\*(.*?)\\*/"         // Multiline comments
                                             + "|"
-                                            + "//(.*?)\\r?\\n"        // Single-line comments
+                                            + "--[^\\r\\n]*"          // Single-line comments, up to the line break
+                                            + "|"
+                                            + "'([^']|'')*'"          // SQL string constants
                                             + "|"
                                             + "\"((\\\\[^\\n]|[^\"\\n])*)\"" // String constants
                                             + "|"
@@ -423,13 +429,15 @@ namespace ElmeLia
                                                              );
 
                                     // Masks each "go"/"GO"/"Go" that has other non-blank text
-                                    // after it on the same line by turning both letters into '?',
-                                    // '#' or '$', so words like GOTO or a trailing "go x" survive
+                                    // after it on the same line by turning both letters into one
+                                    // of three control characters that SQL text does not hold, so
+                                    // that "??", "##" or "$$" in a script stay as written and words
+                                    // like GOTO or a trailing "go x" survive
                                     // the split below. A "GO" with only spaces or tabs before the
                                     // line end stays a separator.
-                                    strScript = SubstituteStringGo(strScript, "go", '?', true);
-                                    strScript = SubstituteStringGo(strScript, "GO", '#', true);
-                                    strScript = SubstituteStringGo(strScript, "Go", '$', true);
+                                    strScript = SubstituteStringGo(strScript, "go", '\u0001', true);
+                                    strScript = SubstituteStringGo(strScript, "GO", '\u0002', true);
+                                    strScript = SubstituteStringGo(strScript, "Go", '\u0003', true);
 
                                     // Lower and mixed case separators are folded to "GO " so the
                                     // case-sensitive split below finds them; a separator at the
@@ -452,13 +460,11 @@ namespace ElmeLia
                                             break;
                                         
                                         string scriptNew = strScriptOriginal;
-                                        // Undoes the masking inside each batch. Restoring is by
-                                        // position of the doubled marker, so any "??", "##" or
-                                        // "$$" that was already in the script text is also turned
-                                        // into go/GO/Go.
-                                        scriptNew = SubstituteStringGo(scriptNew, "go", '?', false);
-                                        scriptNew = SubstituteStringGo(scriptNew, "GO", '#', false);
-                                        scriptNew = SubstituteStringGo(scriptNew, "Go", '$', false); 
+                                        // Undoes the masking inside each batch, by position of
+                                        // the doubled marker.
+                                        scriptNew = SubstituteStringGo(scriptNew, "go", '\u0001', false);
+                                        scriptNew = SubstituteStringGo(scriptNew, "GO", '\u0002', false);
+                                        scriptNew = SubstituteStringGo(scriptNew, "Go", '\u0003', false); 
 
                                         string script = Regex.Replace(
                                                                       scriptNew,
@@ -491,6 +497,13 @@ namespace ElmeLia
                                                     tempScript = tempScript.Replace("$MISTICDB$", dbName);
                                                     tempScript = tempScript.Replace("$OMNIADB$", dbName);
 
+                                                    // A repeat action's $DBTMP$ is filled in before
+                                                    // DBTMP below, which would damage it.
+                                                    if (IsRepeatAction)
+                                                    {
+                                                        tempScript = tempScript.Replace("$DBTMP$", elem.DbName);
+                                                    }
+
                                                     // File paths and the DBTMP/PATH names are filled in
                                                     // only for create and job scripts. Note that "PATH"
                                                     // is replaced after the $PATH...$ tags, so those
@@ -519,10 +532,6 @@ namespace ElmeLia
                                                     else
                                                         tempScript = tempScript.Replace("COLLATE $DB_COLLATION$", "");
                                                     #endregion
-                                                    if (IsRepeatAction)
-                                                    {
-                                                        tempScript = tempScript.Replace("$DBTMP$", elem.DbName);
-                                                    }
 
                                                     SqlCommand cmd = new SqlCommand();
                                                     cmd.Connection = cnn;

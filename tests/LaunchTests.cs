@@ -135,7 +135,7 @@ namespace ElmeLia.Tests
         }
 
         [Fact]
-        public void LaunchWithAnEmptyFieldNamesIt()
+        public void LaunchWithAnEmptyOrMissingFieldNamesIt()
         {
             Versions(new[] { Plan("v1", Action("script", "First", "a.sql")) }, new string[0], "user", "");
             Form_Main form = OpenMain();
@@ -144,6 +144,38 @@ namespace ElmeLia.Tests
                 var texts = AnswerMessageBoxes(DialogResult.OK, () => Click(form, "buttonLaunch_Click"));
                 Assert.Equal("Specify the Username", Assert.Single(texts).Trim());
                 Assert.False(Task(form).ThreadActionListExecution.IsAlive);
+            }
+            finally { form.Dispose(); }
+
+            // The second database's config has no db1 key.
+            Versions(new[] { Plan("v1", Action("script", "First", "a.sql", 1)) }, new string[0],
+                "numdb", "2", "server1", Shipped("server"), "user1", Shipped("user"), "password1", Shipped("password"));
+            form = OpenMain();
+            try
+            {
+                var texts = AnswerMessageBoxes(DialogResult.OK, () => Click(form, "buttonLaunch_Click"));
+                Assert.Equal("Specify the DataBase Name", Assert.Single(texts).Trim());
+                Assert.False(Task(form).ThreadActionListExecution.IsAlive);
+            }
+            finally { form.Dispose(); }
+        }
+
+        [Fact]
+        public void ARepeatedJobScriptGetsItsDatabaseAndKeepsDoubledMarks()
+        {
+            string db = NewDatabase();
+            Versions(new[] { Plan("v1", Action("scriptRepeat", "Job on $DBTMP$", "list.sql", 0, "<actionRepeated>JOB_Marks.sql</actionRepeated>")) }, new[]
+            {
+                "v1/list.sql", "SELECT '" + db + "'",
+                "v1/JOB_Marks.sql", "CREATE TABLE marks AS SELECT '$DBTMP$'::text AS target, '##temp ??x $$'::text AS m\nGO\n",
+            }, "db", db);
+            Form_Main form = OpenMain();
+            try
+            {
+                Launch(form);
+                Assert.Equal(new[] { "Success" }, Rows(form, 2));
+                Assert.Equal(new[] { db }, Query(db, "SELECT target FROM marks"));
+                Assert.Equal(new[] { "##temp ??x $$" }, Query(db, "SELECT m FROM marks"));
             }
             finally { form.Dispose(); }
         }
