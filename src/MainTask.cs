@@ -153,8 +153,10 @@ namespace ElmeLia
 			// The count has to be captured before parsing, because parsing advances the shared
 			// counter as it adds actions.
 			int iCountActionList = _iCountActionList;
+			bool bRootActionList = _bRootActionList;
 			_bRootActionList = false;
 			PopulateListFromXml(strSequencePlanFile);
+			_bRootActionList = bRootActionList;
 			// Only the actions appended by this call are retargeted: the loop covers indexes from
 			// the count saved before parsing up to the new count. With 12 actions before and 15
 			// after, indexes 12, 13 and 14 get DbName.
@@ -309,12 +311,12 @@ namespace ElmeLia
 						}
 						else if (strActionType == "scriptSequence")
 						{
-							// The flag is switched off before recursing and is never switched back
-							// here, so from this point on later plans in the same build also
-							// append instead of resetting. It also lets the MASTER_CMD skip apply
-							// to nested files.
+							// The flag is switched off while the nested file is parsed, so that it
+							// appends and the MASTER_CMD skip applies to it, and then switched back.
+							bool bRootActionList = _bRootActionList;
 							_bRootActionList = false;
 							PopulateListFromXml(strScriptName);
+							_bRootActionList = bRootActionList;
 						}
 						else if (strActionType == "scriptSequenceRepeat")
 						{

@@ -56,7 +56,7 @@ namespace ElmeLia.Tests
                 "wrongindex.xml", Plan("p", Action("script", "Kept", "a.sql", 0), Action("script", "Second database", "b.sql", 1)),
                 "noroot.xml", Plan(null, Action("script", "Lost", "a.sql")),
                 "full.xml", "<actions><fullStorage>true</fullStorage><rootPath>p</rootPath>"
-                    + Action("script", "Root master", "MASTER_CMD_root.sql") + Action("scriptSequence", "Nested", "nested.xml") + "</actions>",
+                    + Action("script", "Root master", "MASTER_CMD_root.sql") + Action("scriptSequence", "Nested", "nested.xml") + Action("script", "Root master after", "MASTER_CMD_after.sql") + "</actions>",
                 "p/nested.xml", Plan("p", Action("script", "Nested master", "MASTER_CMD_nested.sql"), Action("script", "Nested other", "other.sql")),
             });
 
@@ -64,10 +64,10 @@ namespace ElmeLia.Tests
             Assert.Equal(new[] { "Kept" }, Parse(folder, "wrongindex.xml").ActionList.Select(a => a.ActionName));
             // A plan without rootPath yields no action.
             Assert.Empty(Parse(folder, "noroot.xml").ActionList);
-            // Flash with fullStorage: a MASTER_CMD script of a nested plan is skipped, the root's stays.
-            Assert.Equal(new[] { "Root master", "Nested other" },
+            // Flash with fullStorage: a MASTER_CMD script of a nested plan is skipped, the root's stay.
+            Assert.Equal(new[] { "Root master", "Nested other", "Root master after" },
                 Parse(folder, "full.xml", "flash").ActionList.Select(a => a.ActionName.Substring(0, a.ActionName.IndexOf(" ("))));
-            Assert.Equal(3, Parse(folder, "full.xml").ActionList.Count);
+            Assert.Equal(4, Parse(folder, "full.xml").ActionList.Count);
         }
 
         [Fact]
