@@ -12,6 +12,7 @@ using System.Data.SqlClient;
 using System.Xml;
 using System.Diagnostics;
 using System.Reflection;
+using System.Security;
 using System.Text.RegularExpressions;
 
 namespace ElmeLia
@@ -891,7 +892,8 @@ namespace ElmeLia
         /// Writes a plan with one script action for every .sql file found in the subfolders of the
         /// root. The actionDBIndex of each file is the position of its top-level folder in the
         /// directory listing, so the folder order decides which configured database each script
-        /// targets.
+        /// targets. The plan's rootPath is the root's own name, so the root belongs in the versions
+        /// folder.
         /// </summary>
         public bool CreateStoryboardFromDirectory(String strDirRootScripts, String strFileOutput)
         {
@@ -931,8 +933,9 @@ namespace ElmeLia
 
             using (StreamWriter outfile = new StreamWriter(strFileOutput))
             {
-                outfile.Write("<?xml version=\"1.0\" encoding=\"ISO-8859-1\"?>" + Environment.NewLine);
+                outfile.Write("<?xml version=\"1.0\" encoding=\"utf-8\"?>" + Environment.NewLine);
                 outfile.Write("<actions>" + Environment.NewLine);
+                outfile.Write(String.Format("  <rootPath>{0}</rootPath>", SecurityElement.Escape(Path.GetFileName(strDirRootScripts))) + Environment.NewLine);
 
                 foreach (String strLocalPathFile in lstLocalPathFilesFound)
                 {
@@ -950,8 +953,8 @@ namespace ElmeLia
                         oSb.Append("  <action>" + Environment.NewLine);
                         oSb.Append("    <actionType>script</actionType>" + Environment.NewLine);
                         oSb.Append(String.Format("    <actionDBIndex>{0}</actionDBIndex>", i) + Environment.NewLine);
-                        oSb.Append(String.Format("    <actionName>{0}</actionName>", strActionDescription) + Environment.NewLine);
-                        oSb.Append(String.Format("    <scriptName>{0}</scriptName>", strLocalPathFile) + Environment.NewLine);
+                        oSb.Append(String.Format("    <actionName>{0}</actionName>", SecurityElement.Escape(strActionDescription)) + Environment.NewLine);
+                        oSb.Append(String.Format("    <scriptName>{0}</scriptName>", SecurityElement.Escape(strLocalPathFile)) + Environment.NewLine);
                         oSb.Append("  </action>" + Environment.NewLine);
  
                         outfile.Write(oSb.ToString());

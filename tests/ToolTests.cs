@@ -44,9 +44,9 @@ namespace ElmeLia.Tests
         }
 
         [Fact]
-        public void StartedWithAScriptsFolderAndAPlanFileItWritesThePlan()
+        public void StartedWithAScriptsFolderAndAPlanFileItWritesAPlanThatLoads()
         {
-            string scripts = NewFolder(), plan = Path.Combine(NewFolder(), "plan.xml");
+            string versions = NewFolder(), scripts = Path.Combine(versions, "v9"), plan = Path.Combine(versions, "plan.xml");
             Write(scripts, "first/a.sql", "SELECT 1");
             Write(scripts, "first/notes.txt", "not a script");
             Write(scripts, "first/deeper/c.sql", "SELECT 3");
@@ -63,6 +63,12 @@ namespace ElmeLia.Tests
                 "first/deeper/c.sql=" + folders.IndexOf("first"),
                 "second/b.sql=" + folders.IndexOf("second"),
             }, actions);
+
+            // The plan names its scripts folder, so the program loads it from the versions folder.
+            Configure("pathDbVersions", versions, "numdb", "2");
+            MainTask task = new MainTask(null, "gartatro", 0);
+            task.PopulateListFromXml(plan);
+            Assert.Equal(new[] { "SELECT 1", "SELECT 2", "SELECT 3" }, task.ActionList.Select(a => File.ReadAllText(a.ScriptName)).OrderBy(t => t));
         }
     }
 }
