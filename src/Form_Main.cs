@@ -567,12 +567,16 @@ namespace ElmeLia
                 _Task.bRootActionList = true;
                 _Task.PopulateListFromXml(_Task.SelectedVersion.VersionFile);
 
-                // A version whose file yields no actions does not call PopulateActionsList and
-                // does not show Launch.
+                // A version whose file yields no actions empties the grid and hides Launch.
                 if (_Task.ActionList.Count > 0)
                 {
                     PopulateActionsList();
                     btnLaunch.Show();
+                }
+                else
+                {
+                    dgwActionListTable.Rows.Clear();
+                    btnLaunch.Hide();
                 }
             }
             else
@@ -955,7 +959,7 @@ namespace ElmeLia
                     {
                         try
                         {
-                            cboxDb.SelectedText = value;
+                            cboxDb.SelectedItem = value;
                         }
                         catch( Exception )
                         {
@@ -970,7 +974,7 @@ namespace ElmeLia
                     cboxDb.Visible = true;
                     tbDBName.Visible = false;
                     // The locale and collation controls stay hidden while an existing database is
-                    // being picked, and Undo shows them again.
+                    // being picked, and Undo shows them again when they were filled at load.
                     labelLocaleCollation.Visible = false;
                     cbLocale.Visible = false;      // Hide also Locale/Collations widget.
                     btnBrowseUndo.Text = "Undo";
@@ -985,8 +989,8 @@ namespace ElmeLia
             {
                 cboxDb.Visible = false;
                 tbDBName.Visible = true;
-                labelLocaleCollation.Visible = true;
-                cbLocale.Visible = true;      // Show also Locale/Collations widget.
+                labelLocaleCollation.Visible = cbLocale.DataSource != null;
+                cbLocale.Visible = cbLocale.DataSource != null;      // Show also Locale/Collations widget.
                 btnBrowseUndo.Text = "Browse...";
             }
         }

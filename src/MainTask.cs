@@ -824,7 +824,6 @@ namespace ElmeLia
 						// own plans.
 						String processName = Process.GetCurrentProcess().ProcessName; //Sostituzione del nome dell'applicazione con il nome del processo corrente
 						versionConfigFile = versionConfigFile.Replace("$APPNAME$", processName);
-						versionConfigFile = Path.Combine(_strPathDbVersions, versionConfigFile);
 
 						// A version is listed only when both number and file are non-empty; a
 						// missing element throws instead and stops reading the remaining versions.
@@ -832,7 +831,7 @@ namespace ElmeLia
                         {
                             Version oVersion = new Version();
 							oVersion.VersionName = versionNumber;
-							oVersion.VersionFile = versionConfigFile;
+							oVersion.VersionFile = Path.Combine(_strPathDbVersions, versionConfigFile);
                             VersionList.Add(oVersion);
                         }
                         else

@@ -14,6 +14,7 @@ namespace ElmeLia.Tests
         [Fact]
         public void BrowseListsTheServersDatabasesAndTheChoiceGoesToTheConfigFile()
         {
+            NewDatabase(); // listed before db
             string db = NewDatabase(), other = NewDatabase();
             string shipped = File.ReadAllText(ShippedConfig);
             Versions(new[] { Plan("v", Action("script", "First", "a.sql")) }, new string[0], "db", db);
@@ -26,6 +27,9 @@ namespace ElmeLia.Tests
                 Assert.Contains(db, listed);
                 Assert.Contains(other, listed);
                 Assert.DoesNotContain("master", listed);
+                // The typed name is on the server: it stays the choice.
+                Assert.Equal(db, names.SelectedItem);
+                Assert.Equal(db, Saved(ShippedConfig, "db"));
 
                 names.SelectedIndex = listed.IndexOf(other);
                 Assert.Equal(other, Saved(ShippedConfig, "db"));
