@@ -67,6 +67,10 @@ namespace ElmeLia.Tests
                 Assert.Equal("saveddb", Saved(HostConfigFile, "db"));
                 Assert.Equal("builder", Saved(HostConfigFile, "user"));
                 Assert.Equal("/data/sql", Saved(HostConfigFile, "path"));
+
+                // A database built from field values keeps its locale apart from its collation.
+                new DBData("h", "d", "u", "p", "French (France)", "French_CI_AS", "", "", "").SaveConfiguration();
+                Assert.Equal("French (France)", Saved(HostConfigFile, "locale"));
             }
             finally { form.Dispose(); }
         }
