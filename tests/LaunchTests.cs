@@ -137,27 +137,25 @@ namespace ElmeLia.Tests
         [Fact]
         public void LaunchWithAnEmptyOrMissingFieldNamesIt()
         {
-            Versions(new[] { Plan("v1", Action("script", "First", "a.sql")) }, new string[0], "user", "");
-            Form_Main form = OpenMain();
-            try
+            void LaunchNames(string message)
             {
-                var texts = AnswerMessageBoxes(DialogResult.OK, () => Click(form, "buttonLaunch_Click"));
-                Assert.Equal("Specify the Username", Assert.Single(texts).Trim());
-                Assert.False(Task(form).ThreadActionListExecution.IsAlive);
+                Form_Main form = OpenMain();
+                try
+                {
+                    var texts = AnswerMessageBoxes(DialogResult.OK, () => Click(form, "buttonLaunch_Click"));
+                    Assert.Equal(message, Assert.Single(texts).Trim());
+                    Assert.False(Task(form).ThreadActionListExecution.IsAlive);
+                }
+                finally { form.Dispose(); }
             }
-            finally { form.Dispose(); }
+
+            Versions(new[] { Plan("v1", Action("script", "First", "a.sql")) }, new string[0], "user", "");
+            LaunchNames("Specify the Username");
 
             // The second database's config has no db1 key.
             Versions(new[] { Plan("v1", Action("script", "First", "a.sql", 1)) }, new string[0],
                 "numdb", "2", "server1", Shipped("server"), "user1", Shipped("user"), "password1", Shipped("password"));
-            form = OpenMain();
-            try
-            {
-                var texts = AnswerMessageBoxes(DialogResult.OK, () => Click(form, "buttonLaunch_Click"));
-                Assert.Equal("Specify the DataBase Name", Assert.Single(texts).Trim());
-                Assert.False(Task(form).ThreadActionListExecution.IsAlive);
-            }
-            finally { form.Dispose(); }
+            LaunchNames("Specify the DataBase Name");
         }
 
         [Fact]
