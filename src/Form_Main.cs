@@ -70,12 +70,12 @@ namespace ElmeLia
                 _strElvoviaProduct = ConfigurationManager.AppSettings["product"];
                 if( _strElvoviaProduct == null || _strElvoviaProduct == string.Empty )
                 {
-                    _strElvoviaProduct = "gartatro";
+                    _strElvoviaProduct = MainTask.STR_ELVOVIA_PRODUCT_GARTATRO;
                 }
             }
             catch (Exception)
             {
-                _strElvoviaProduct = "gartatro";
+                _strElvoviaProduct = MainTask.STR_ELVOVIA_PRODUCT_GARTATRO;
             }
 
             try

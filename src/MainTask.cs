@@ -79,7 +79,7 @@ namespace ElmeLia
 			// start within the same minute deletes the earlier log.
 			_LogFileName = String.Format("DbBuilder_{0:yyyyMMdd_HHmm}.log", now);
 			// The log restarts when it passes 10,000,000 bytes and writes messages up to level 3.
-			this.oLog = new CLog(_LogFileName, 10000000, 3, true);
+			this.oLog = new CLog(_LogFileName, 10000000, CLog.DEBUG_1_LOG_LEVEL, true);
 
 			this.oLog.Trace("DbBuilder Started");
 

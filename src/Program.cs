@@ -11,7 +11,7 @@ namespace ElmeLia
             // Given a scripts folder and a plan file, writes that plan instead of opening the window.
             if (args.Length == 2)
             {
-                new MainTask(null, "gartatro", 0).CreateStoryboardFromDirectory(args[0], args[1]);
+                new MainTask(null, MainTask.STR_ELVOVIA_PRODUCT_GARTATRO, 0).CreateStoryboardFromDirectory(args[0], args[1]);
                 return;
             }
             Application.EnableVisualStyles();
