@@ -100,7 +100,7 @@ namespace ElmeLia {
             this.tabControl1.Size = new System.Drawing.Size(471, 405);
             this.tabControl1.SizeMode = System.Windows.Forms.TabSizeMode.Fixed;
             this.tabControl1.TabIndex = 21;
-            this.tabControl1.SelectedIndexChanged += new System.EventHandler(this.tabControl_Click);
+            this.tabControl1.SelectedIndexChanged += new System.EventHandler(this.tabControl1_SelectedIndexChanged);
             // 
             // tabDBConf
             // 
@@ -337,7 +337,7 @@ namespace ElmeLia {
             this.btnBrowseDbPath.TabIndex = 5;
             this.btnBrowseDbPath.Text = "Browse...";
             this.btnBrowseDbPath.UseVisualStyleBackColor = true;
-            this.btnBrowseDbPath.Click += new System.EventHandler(this.browserButt_Click);
+            this.btnBrowseDbPath.Click += new System.EventHandler(this.btnBrowseDbPath_Click);
             // 
             // lblDBName
             // 

@@ -134,7 +134,7 @@ namespace ElmeLia
             }
             else
             {
-                PopulateLocaleAndCollections();
+                PopulateLocaleAndCollations();
             }
 
             // Only from here on does a locale change reach the databases. Anything that changes
@@ -245,7 +245,7 @@ namespace ElmeLia
         }
 
 
-        private void PopulateLocaleAndCollections()
+        private void PopulateLocaleAndCollations()
         {
             if ( _Task.WindowsLocaleToSQLDefaultCollation == null || _Task.WindowsLocaleToSQLDefaultCollation.Items == null || _Task.WindowsLocaleToSQLDefaultCollation.Items.Count <= 0 )
             {
@@ -402,7 +402,7 @@ namespace ElmeLia
         /// <summary>
         /// To select Database path
         /// </summary>
-        private void browserButt_Click(object sender, EventArgs e)
+        private void btnBrowseDbPath_Click(object sender, EventArgs e)
         {
             FolderBrowserDialog dlg = new FolderBrowserDialog();
 
@@ -718,7 +718,7 @@ namespace ElmeLia
         {
             if (this.InvokeRequired)
             {
-                BeginInvoke(new UpdateDbPathInvoker(UpdateDbPathLogSet), new object[] { strDbPathLog });
+                BeginInvoke(new UpdateDbPathLogInvoker(UpdateDbPathLogSet), new object[] { strDbPathLog });
             }
             else
             {
@@ -846,9 +846,9 @@ namespace ElmeLia
         }
 
         /// <summary>
-        /// Click on tabs
+        /// Tab selection changed
         /// </summary>
-        private void tabControl_Click(object sender, EventArgs e)
+        private void tabControl1_SelectedIndexChanged(object sender, EventArgs e)
         {
             // Index 1 is the Script Execution tab. The header changes only while the process is
             // still in the Configuration state, so a running or finished status is not

@@ -80,7 +80,7 @@ namespace ElmeLia.Tests
         {
             Versions(new[] { Plan("v1", Action("script", "First", "a.sql")) }, new string[0],
                 "numdb", "2", "path", "/old", "path1", "/old", "pathLog1", "", "pathBkp1", "");
-            string[] handlers = { "browserButt_Click", "btnBrowseDbLog_Click", "btnBrowseBkp_Click" };
+            string[] handlers = { "btnBrowseDbPath_Click", "btnBrowseDbLog_Click", "btnBrowseBkp_Click" };
             string[] boxes = { "tbPath", "tbPathLog", "tbPathBkp" };
             string[] keys = { "path", "pathLog", "pathBkp", "path1", "pathLog1", "pathBkp1" };
             string picked = NewFolder();
