@@ -198,10 +198,10 @@ namespace ElmeLia
                     {
                         XmlDocument doc = new XmlDocument();
                         doc.Load(strSequencePlanFile);
-                        XmlNodeList fieNames_node = doc.GetElementsByTagName("fullStorage");
-                        if (fieNames_node.Count > 0)
+                        XmlNodeList fullStorage_node = doc.GetElementsByTagName("fullStorage");
+                        if (fullStorage_node.Count > 0)
                         {
-                            String strFullStorage = fieNames_node[0].InnerText;
+                            String strFullStorage = fullStorage_node[0].InnerText;
                             if(strFullStorage == "true")
                             {
                                 _bFullStorage = true;
@@ -220,22 +220,22 @@ namespace ElmeLia
 				XmlNodeList rootPath_node = doc2.GetElementsByTagName("rootPath");
 				// The rootPath element is required; without it the indexer throws and the outer
 				// catch logs the failure, leaving the list as far as it got.
-				String oRootPath = rootPath_node[0].InnerText;
+				String strRootPath = rootPath_node[0].InnerText;
 
-				XmlNodeList fileNames_node = doc2.GetElementsByTagName("action");
-				foreach (XmlNode node in fileNames_node)
+				XmlNodeList action_nodes = doc2.GetElementsByTagName("action");
+				foreach (XmlNode node in action_nodes)
 				{
-					XmlElement fileElement = (XmlElement)node;
-					String strActionName    = fileElement.GetElementsByTagName("actionName")[0].InnerText;
+					XmlElement actionElement = (XmlElement)node;
+					String strActionName    = actionElement.GetElementsByTagName("actionName")[0].InnerText;
 					// Script paths are built as versions folder, rootPath and scriptName joined
 					// with backslashes, so scriptName is relative to rootPath.
-					String strScriptName    = _strPathDbVersions + "\\" + oRootPath + "\\" + fileElement.GetElementsByTagName("scriptName")[0].InnerText;
+					String strScriptName    = _strPathDbVersions + "\\" + strRootPath + "\\" + actionElement.GetElementsByTagName("scriptName")[0].InnerText;
 					Int32  iDBIndex         = 0;
 
 					bool bActionIfFail = false;
 					try
 					{
-						XmlNodeList action_if_fail = fileElement.GetElementsByTagName("actionIfFail");
+						XmlNodeList action_if_fail = actionElement.GetElementsByTagName("actionIfFail");
 						if (action_if_fail.Count > 0)
 						{
 							String strActionIfFail = action_if_fail[0].InnerText;
@@ -250,7 +250,7 @@ namespace ElmeLia
 						String strActionType = "script";
 						// A missing actionType or actionDBIndex element yields null from the
 						// indexer and falls back to "script" and database 0.
-						XmlNode actionTypeNode = fileElement.GetElementsByTagName("actionType")[0];
+						XmlNode actionTypeNode = actionElement.GetElementsByTagName("actionType")[0];
 						if (actionTypeNode != null)
 						{
 							strActionType = actionTypeNode.InnerText;
@@ -258,7 +258,7 @@ namespace ElmeLia
 						if (strActionType == "script")
 						{
 							String strDBIndex = "0";
-							XmlNode dbIndexNode = fileElement.GetElementsByTagName("actionDBIndex")[0];
+							XmlNode dbIndexNode = actionElement.GetElementsByTagName("actionDBIndex")[0];
 							if (dbIndexNode != null)
 							{
 								strDBIndex = dbIndexNode.InnerText;
@@ -321,11 +321,11 @@ namespace ElmeLia
 						}
 						else if (strActionType == "scriptSequenceRepeat")
 						{
-							PopulateListFromXmlSequenceRepeat(oRootPath, fileElement);
+							PopulateListFromXmlSequenceRepeat(strRootPath, actionElement);
 						}
 						else if (strActionType == "scriptRepeat")
 						{
-							PopulateListFromXmlScriptRepeat(oRootPath, fileElement);
+							PopulateListFromXmlScriptRepeat(strRootPath, actionElement);
 						}                    
 					}
 					catch (Exception e)
@@ -816,9 +816,9 @@ namespace ElmeLia
                     XmlNodeList xml_vers_node = doc.GetElementsByTagName("version");
                     foreach (XmlNode node in xml_vers_node)
                     {
-                        XmlElement fileElement = (XmlElement)node;
-						String versionNumber    = fileElement.GetElementsByTagName("versionNumber")[0].InnerText;
-						String versionConfigFile = fileElement.GetElementsByTagName("versionConfigFile")[0].InnerText;
+                        XmlElement versionElement = (XmlElement)node;
+						String versionNumber    = versionElement.GetElementsByTagName("versionNumber")[0].InnerText;
+						String versionConfigFile = versionElement.GetElementsByTagName("versionConfigFile")[0].InnerText;
 						// $APPNAME$ in a version file name becomes the current process name, so
 						// differently named executables can share one versions folder with their
 						// own plans.
@@ -979,13 +979,13 @@ namespace ElmeLia
             DbList[0].User		 = strUser;
             DbList[0].Password	 = strPassword;
 
-			String strVersionConfigFile = Assembly.GetExecutingAssembly().Location + ".config";
-			if (File.Exists(strVersionConfigFile))
+			String strExeConfigFile = Assembly.GetExecutingAssembly().Location + ".config";
+			if (File.Exists(strExeConfigFile))
 			{
 				try
 				{
 					XmlDocument doc = new XmlDocument();
-					doc.Load(strVersionConfigFile);
+					doc.Load(strExeConfigFile);
 
 					XmlElement server = doc.SelectSingleNode("configuration/appSettings/add[@key ='server']") as XmlElement;
 					server.SetAttribute("value", strServer);
@@ -999,7 +999,7 @@ namespace ElmeLia
 					XmlElement password = doc.SelectSingleNode("configuration/appSettings/add[@key ='password']") as XmlElement;
 					password.SetAttribute("value", strPassword);
 
-					doc.Save(strVersionConfigFile);
+					doc.Save(strExeConfigFile);
 				}
 				catch (Exception e)
 				{
