@@ -200,12 +200,12 @@ namespace ElmeLia
                     Db = ConfigurationManager.AppSettings["db"];
                     User = ConfigurationManager.AppSettings["user"];
                     Password = ConfigurationManager.AppSettings["password"];
-                    bool _bEnableCollation = false;
+                    bool bEnableCollation = false;
                     // A missing key or non-boolean text leaves EnableCollation at its current
                     // value instead of resetting it to false.
-                    if (bool.TryParse(ConfigurationManager.AppSettings["enableCollation"], out _bEnableCollation))
+                    if (bool.TryParse(ConfigurationManager.AppSettings["enableCollation"], out bEnableCollation))
                     {
-                        EnableCollation = _bEnableCollation;
+                        EnableCollation = bEnableCollation;
                     }
                     // Path is loaded before PathBkp so that a missing pathBkp key falls back to
                     // the path just read. The indexed branch keeps the same order.
@@ -238,10 +238,10 @@ namespace ElmeLia
                     Collation = ConfigurationManager.AppSettings[strCollation];
                     Locale = ConfigurationManager.AppSettings[strLocale];
 
-                    bool _bEnableCollation = false;
-                    if (bool.TryParse(ConfigurationManager.AppSettings[strEnableCollation], out _bEnableCollation))
+                    bool bEnableCollation = false;
+                    if (bool.TryParse(ConfigurationManager.AppSettings[strEnableCollation], out bEnableCollation))
                     {
-                        EnableCollation = _bEnableCollation;
+                        EnableCollation = bEnableCollation;
                     }
                 }
             }

@@ -209,7 +209,7 @@ namespace ElmeLia
 
             if (bSubst)
             {
-                #region WIND
+                #region mask
                 startIndex = 0;
                 go1Exist = true;
                 while (go1Exist)
@@ -239,7 +239,7 @@ namespace ElmeLia
             }
             else
             {
-                #region WIND
+                #region unmask
                 string charNewNew = string.Format("{0}{1}", charNew, charNew);
 
                 startIndex = 0;
@@ -485,8 +485,8 @@ namespace ElmeLia
                                             // reaches 0) uses the large timeout. A success, or
                                             // error 50001, ends the loop early.
                                             int iTries = 2;
-                                            bool bTranslated = false;
-                                            while (iTries-- > 0 && !bTranslated)
+                                            bool bExecuted = false;
+                                            while (iTries-- > 0 && !bExecuted)
                                             {
                                                 string tempScript = script;
 
@@ -546,7 +546,7 @@ namespace ElmeLia
                                                     }
                                                     cmd.ExecuteNonQuery();
 
-                                                    bTranslated = true;
+                                                    bExecuted = true;
                                                 #endregion
                                                 }
                                                 catch (Exception ex)
@@ -568,7 +568,7 @@ namespace ElmeLia
                                                     } 
                                                     #endregion
 
-                                                    #region cond1
+                                                    #region create script failure
                                                     // For create scripts every failure, including 50001,
                                                     // is logged and path is replaced with the folder of
                                                     // the master data file on this server, so the retry
@@ -617,12 +617,12 @@ namespace ElmeLia
                                                     }
                                                 }
                                             }
-                                            #region weq ValueScriptAbortedByResult
+                                            #region failed batch
                                             // One failed batch makes the whole step fail, but
                                             // later batches still run unless the operator answers
                                             // No. The question is only asked for the flash product
                                             // when QuestionIfFail is set.
-                                            if (!bTranslated)
+                                            if (!bExecuted)
                                             {
                                                 ret = false;
 
@@ -688,7 +688,7 @@ namespace ElmeLia
                 }
                 catch (SqlException ex)
                 {
-                    #region v1
+                    #region SQL errors
                     // Builds the text one error at a time and logs the running total on each pass,
                     // so with n errors the last log line holds all n entries. The SQL field shows
                     // the error State.
@@ -714,7 +714,7 @@ namespace ElmeLia
                 }
             }
 
-            #region deep result setup
+            #region result setup
             if (ret)
             {
                 enStatus = enumScriptElementStatus.Success;
