@@ -328,11 +328,10 @@ namespace ElmeLia
 							PopulateListFromXmlScriptRepeat(strRootPath, actionElement);
 						}                    
 					}
-					catch (Exception e)
+					catch (Exception)
 					{
 						if (DbList.Count > 1)
 						{
-							String logMsg = e.ToString();
 							oLog.Trace(String.Format("### ERROR [parsing xml actions file]: some field has not been filled - check actionType/actionDBIndex"));
 							continue;
 						}
@@ -361,31 +360,27 @@ namespace ElmeLia
 				XmlNodeList action_name = actionElement.GetElementsByTagName("actionName");
 				String strActionName = action_name[0].InnerText;
 
-				XmlNodeList action_script = actionElement.GetElementsByTagName("scriptName");
 				String strScriptName = _strPathDbVersions + "\\" + rootPath + "\\" + actionElement.GetElementsByTagName("scriptName")[0].InnerText;
 
-				XmlNodeList action_script_repeated = actionElement.GetElementsByTagName("actionRepeated");
 				String strActionSequenceRepeat = _strPathDbVersions + "\\" + rootPath + "\\" + actionElement.GetElementsByTagName("actionRepeated")[0].InnerText;
 
-				XmlNodeList action_db_index = actionElement.GetElementsByTagName("actionDBIndex");
 				// Unlike the main parser, actionDBIndex is mandatory here; if it is missing, the
 				// indexer returns null, the exception is caught and logged, and nothing is added.
 				String strDBIndex = actionElement.GetElementsByTagName("actionDBIndex")[0].InnerText;
 				if (strDBIndex != String.Empty)
 				{
-					iDBIndex = Convert.ToInt32(action_db_index[0].InnerText);
+					iDBIndex = Convert.ToInt32(strDBIndex);
 				}
 
 				if (strActionName != String.Empty && strScriptName != String.Empty)
 				{
 					if (iDBIndex < DbList.Count)
 					{
-						String strSqlScriptFile = strScriptName;
 						List<String> dbNames;
 						// On a query or read failure the name list comes back empty rather than
 						// null, so the loop below simply does nothing and the "not performed"
 						// message is logged.
-						GetListOfDBs(iDBIndex, strSqlScriptFile, out dbNames);
+						GetListOfDBs(iDBIndex, strScriptName, out dbNames);
 						
 						foreach (var name in dbNames)
 						{
@@ -394,7 +389,7 @@ namespace ElmeLia
 
 						if (dbNames.Count <= 0)
 						{
-							oLog.Trace(string.Format("Action [scriptSequenceRepeat] not performed - DB list not available - Action: '{0}' ListOfDB: {1} ScriptRepeat: {2}", strActionName, strSqlScriptFile, strActionSequenceRepeat));
+							oLog.Trace(string.Format("Action [scriptSequenceRepeat] not performed - DB list not available - Action: '{0}' ListOfDB: {1} ScriptRepeat: {2}", strActionName, strScriptName, strActionSequenceRepeat));
 						}
 					}
 					else
@@ -433,26 +428,22 @@ namespace ElmeLia
 				XmlNodeList action_name = actionElement.GetElementsByTagName("actionName");
 				String strActionName = action_name[0].InnerText;
 
-				XmlNodeList action_script = actionElement.GetElementsByTagName("scriptName");
 				String strScriptName = _strPathDbVersions + "\\" + rootPath + "\\" + actionElement.GetElementsByTagName("scriptName")[0].InnerText;
 
-				XmlNodeList action_script_repeated = actionElement.GetElementsByTagName("actionRepeated");
 				String strActionScriptRepeat = _strPathDbVersions + "\\" + rootPath + "\\" + actionElement.GetElementsByTagName("actionRepeated")[0].InnerText;
 
-				XmlNodeList action_db_index = actionElement.GetElementsByTagName("actionDBIndex");
 				String strDBIndex = actionElement.GetElementsByTagName("actionDBIndex")[0].InnerText;
 				if (strDBIndex != String.Empty)
 				{
-					iDBIndex = Convert.ToInt32(action_db_index[0].InnerText);
+					iDBIndex = Convert.ToInt32(strDBIndex);
 				}
 
 				if (strActionName != String.Empty && strScriptName != String.Empty)
 				{
 					if (iDBIndex < DbList.Count)
 					{
-						String strSqlScriptFile = strScriptName;
 						var dbNames = new List<string>();
-						GetListOfDBs(iDBIndex, strSqlScriptFile, out dbNames);
+						GetListOfDBs(iDBIndex, strScriptName, out dbNames);
 						var bActionIfFail = false;
 
 						try
@@ -479,7 +470,7 @@ namespace ElmeLia
 							}
 							else
 							{
-								actionName = actionName = actionName + String.Format(" ({0})", dbName);
+								actionName += String.Format(" ({0})", dbName);
 							}
 
 
@@ -487,15 +478,12 @@ namespace ElmeLia
 							_iCmdLargeTimeoutSeconds, _iCountActionList, ElvoviaProduct);
 							_iCountActionList++;
 							this.ActionList.Add(oActionListElement);
-							// The element just added sits at counter minus one, because the
-							// counter was advanced right after the add.
-							int elementIndex = _iCountActionList - 1;
-							this.ActionList[elementIndex].IsRepeatAction = true;
+							oActionListElement.IsRepeatAction = true;
 						}
 
 						if (dbNames.Count <= 0)
 						{
-							oLog.Trace(string.Format("Action [scriptRepeat] not performed - DB list not available - Action: '{0}' ListOfDB: {1} ScriptRepeat: {2}", strActionName, strSqlScriptFile, strActionScriptRepeat));
+							oLog.Trace(string.Format("Action [scriptRepeat] not performed - DB list not available - Action: '{0}' ListOfDB: {1} ScriptRepeat: {2}", strActionName, strScriptName, strActionScriptRepeat));
 						}
 					}
 					else
@@ -545,12 +533,6 @@ namespace ElmeLia
 
 					using (SqlDataReader reader = command.ExecuteReader())
 					{
-						var names = new List<String>();
-						for (int i = 0; i < reader.FieldCount; i++)
-						{
-							names.Add(reader.GetName(i));
-						}
-
 						while (reader.Read())
 						{
 							dbNames.Add(reader[0].ToString());
@@ -629,10 +611,9 @@ namespace ElmeLia
 					this.oLog.Trace(String.Format("#WARNING: DB '{0}' - Command failed: {1}", DbList[iDbIndex].Db, oCleanedScript));
 				}
 			}
-			catch (Exception e)
+			catch (Exception)
 			{
 				bReturn = false;
-				String Tmp = e.ToString();
 			}
 
 			return bReturn;
@@ -665,12 +646,6 @@ namespace ElmeLia
 
 					using (SqlDataReader reader = command.ExecuteReader())
 					{
-						var names = new List<String>();
-						for (int i = 0; i < reader.FieldCount; i++)
-						{
-							names.Add(reader.GetName(i));
-						}
-
 						while (reader.Read())
 						{
 							resultList.Add(reader[0]);
@@ -881,9 +856,8 @@ namespace ElmeLia
                     DirSearch(d, lstFilesFound);
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                String tmp = e.ToString();
             }
         }
 
