@@ -43,17 +43,13 @@ namespace ElmeLia
                 //Get version and other info
 			AssemblyName objAssemblyName;
 				      
-            AssemblyTitleAttribute objAssemblyTitleAttribute;
             AssemblyDescriptionAttribute objAssemblyDescriptionAttribute;
-            AssemblyCompanyAttribute objAssemblyCompanyAttribute;
             AssemblyCopyrightAttribute objAssemblyCopyrightAttribute;
             AssemblyProductAttribute objAssemblyProductAttribute;
 
             // Indexing with [0] requires each of these attributes to be declared on the assembly;
             // an absent one yields an empty array and Load throws IndexOutOfRangeException.
-            objAssemblyTitleAttribute       = objThisExe.GetCustomAttributes(typeof(AssemblyTitleAttribute      ), false)[0] as AssemblyTitleAttribute;
 			objAssemblyDescriptionAttribute = objThisExe.GetCustomAttributes(typeof(AssemblyDescriptionAttribute), false)[0] as AssemblyDescriptionAttribute;
-			objAssemblyCompanyAttribute     = objThisExe.GetCustomAttributes(typeof(AssemblyCompanyAttribute    ), false)[0] as AssemblyCompanyAttribute;
             objAssemblyCopyrightAttribute   = objThisExe.GetCustomAttributes(typeof(AssemblyCopyrightAttribute  ), false)[0] as AssemblyCopyrightAttribute;
             objAssemblyProductAttribute     = objThisExe.GetCustomAttributes(typeof(AssemblyProductAttribute), false)[0] as AssemblyProductAttribute;
 
