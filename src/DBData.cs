@@ -155,8 +155,6 @@ namespace ElmeLia
             // 0: resolve whit the single DB
             // 1...N: resolve for current DB
 
-            string strFileName=string.Empty;
-
             try
             {
                 Configuration config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);

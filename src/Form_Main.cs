@@ -297,21 +297,21 @@ namespace ElmeLia
                     {
                         ResultDefaultInfo = LocaleAndCollationInfoList.FirstOrDefault(
                             ii => ii.SqlCollation == _Task.DbList[0].Collation &&
-                            ii.WindowsLocale == _Task.DbList[0].Locale) as LocaleAndCollationInfo;
+                            ii.WindowsLocale == _Task.DbList[0].Locale);
                     }
                     else
                     {
-                        ResultDefaultInfo = LocaleAndCollationInfoList[0] as LocaleAndCollationInfo;
+                        ResultDefaultInfo = LocaleAndCollationInfoList[0];
                     }
 
                     if ( ResultDefaultInfo == null )
                     {
-                        ResultDefaultInfo = LocaleAndCollationInfoList[0] as LocaleAndCollationInfo;
+                        ResultDefaultInfo = LocaleAndCollationInfoList[0];
                     }
                 }
                 else
                 {
-                    ResultDefaultInfo = LocaleAndCollationInfoList[0] as LocaleAndCollationInfo;
+                    ResultDefaultInfo = LocaleAndCollationInfoList[0];
                 }
 
                 if(ResultDefaultInfo!=null)

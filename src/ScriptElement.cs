@@ -416,9 +416,8 @@ namespace ElmeLia
                                             + "|"
                                             + "@(\"[^\"]*\")+";               // Verbatim string constants
 
-                                    string strNew = strScript;
                                     strScript = Regex.Replace(
-                                                              strNew, 
+                                                              strScript, 
                                                               strDontPatt, 
                                                               me => 
                                                                    {if (me.Value.StartsWith("/*") || me.Value.StartsWith("--"))
@@ -459,10 +458,9 @@ namespace ElmeLia
                                         if (bIsDbExistingAlready)
                                             break;
                                         
-                                        string scriptNew = strScriptOriginal;
                                         // Undoes the masking inside each batch, by position of
                                         // the doubled marker.
-                                        scriptNew = SubstituteStringGo(scriptNew, "go", '\u0001', false);
+                                        string scriptNew = SubstituteStringGo(strScriptOriginal, "go", '\u0001', false);
                                         scriptNew = SubstituteStringGo(scriptNew, "GO", '\u0002', false);
                                         scriptNew = SubstituteStringGo(scriptNew, "Go", '\u0003', false); 
 
@@ -552,9 +550,8 @@ namespace ElmeLia
                                                 catch (Exception ex)
                                                 {
                                                     #region SqlException
-                                                    if (ex is SqlException)
+                                                    if (ex is SqlException sqlException)
                                                     {
-                                                        SqlException sqlException = (SqlException)ex;
                                                         // Error 50001 is handled as "database already
                                                         // exists": no retry, the rest of the batches are
                                                         // skipped, and the step ends up Skipped and counted
@@ -589,11 +586,7 @@ namespace ElmeLia
                                                         SqlCommand cmd = new SqlCommand();
                                                         cmd.Connection = cnn;
                                                         cmd.CommandText = "SELECT physical_name FROM sys.master_files where name = 'master'";
-                                                        object objValue = cmd.ExecuteScalar();
-                                                        string chkPath = (string)objValue;
-                                                        FileInfo info = new FileInfo(chkPath);
-                                                        string newPath = info.DirectoryName;
-                                                        path = newPath;
+                                                        path = new FileInfo((string)cmd.ExecuteScalar()).DirectoryName;
                                                         #endregion
                                                     }
                                                     #endregion
